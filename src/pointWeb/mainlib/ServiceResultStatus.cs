@@ -1,0 +1,8 @@
+namespace mainlib
+{
+    public class ServiceResultStatus
+    {
+        public int ServiceStatus { get; set; }
+        public string ServiceMessage { get; set; }
+    }
+}
