@@ -19,7 +19,7 @@ create table STK_CLASS (CLASS_NO varchar(10) primary key, CLASS_NAME varchar(40)
 
 insert into POS_storedat values ('HQ', '總部'), ('S001', '台北店'), ('S002', '台中店');
 insert into SYS_user values ('STORE1', 'S001', null), ('HQ1', null, 'HQ'), ('GUEST', 'S002', null);
-insert into SYS_usermenu values ('STORE1', 'ECR_PosKeySetup'), ('HQ1', 'ECR_PosKeySetup');
+insert into SYS_usermenu values ('STORE1', 'ECR_PosKeySetup'), ('HQ1', 'ECR_PosKeySetup'), ('GUEST', 'Report');
 insert into POS_ecrdat values ('S001', 'E101'), ('S001', 'E102'), ('S002', 'E201');
 insert into POS_poskey values ('S001', 'E101', 'K01', 'F', 1, 1, '', '現金'), ('S001', 'E101', 'K02', 'P', -1, 0, '1001', '可樂'),
   ('S001', 'E101', 'K03', 'U', -1, 1, 'UNDEFINED', '未定義'), ('S002', 'E201', 'K01', 'S', 3, 1, '', '小計');

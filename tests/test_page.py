@@ -47,7 +47,7 @@ def test_store_scope():
 
 
 def test_user_without_right_is_redirected():
-    assert Browser('GUEST').url.endswith('/MenuSetup/MainPage.aspx?Sel=ECR_PosKeySetup')
+    assert Browser('GUEST').open('http://127.0.0.1:8080/MenuSetup/ECR_PosKeySetup.aspx?Sel=Report').url.endswith('/MenuSetup/MainPage.aspx?Sel=ECR_PosKeySetup')
 
 
 def test_sync_copies_focused_register_keys():

@@ -133,7 +133,7 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
         if (!this.Page.IsPostBack)
         {
             //判斷該目錄是否有寫入的權限
-            if (lib.CheckUserMenu(Session["LoginUserId"].ToString(), Request.QueryString["Sel"]) == 0)
+            if (lib.CheckUserMenu(Session["LoginUserId"].ToString(), "ECR_PosKeySetup") == 0)
                 Response.Redirect("MainPage.aspx?Sel=" + "ECR_PosKeySetup");
             else
             {
