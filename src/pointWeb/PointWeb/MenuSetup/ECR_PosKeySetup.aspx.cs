@@ -50,8 +50,8 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
     protected ASPxPageControl ASPxPageControl1;
 
     //訊息狀態，成功用的常數
-    private int COSNT_SUCCEED;
-    private int COSNT_FAILURE = 1;
+    private int CONST_SUCCEED;
+    private int CONST_FAILURE = 1;
     protected System.Web.Profile.DefaultProfile Profile
     {
         get
@@ -322,7 +322,7 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
         {
             string pono = ASPxGridView1.GetRowValues(ASPxGridView1.FocusedRowIndex, "ECR_NO").ToString();
             WebResultStatus = lib.NEWPOS_POSKEY(pono.ToString());
-            if (WebResultStatus.ServiceStatus == COSNT_FAILURE)
+            if (WebResultStatus.ServiceStatus == CONST_FAILURE)
             {
                 showAlert(WebResultStatus.ServiceMessage);
                 return;
