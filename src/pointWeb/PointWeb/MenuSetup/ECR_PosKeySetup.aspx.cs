@@ -218,7 +218,7 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
             ASPxGridView ASPxGridView2 = FindControl<ASPxGridView>(ASPxGridView1, "ASPxGridView2");
             if (ASPxGridView2 != null)
             {
-                string CustName = "";
+                string CodeText = "";
                 // transfer name for key type
                 if (e.DataColumn.FieldName == "KEY_TYPE")
                 {
@@ -227,17 +227,17 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
                         try
                         {
                             //來源字串為代碼
-                            var customerName = from a in db.SYS_keytype where a.CODE_ID == e.CellValue.ToString() select a;
+                            var keytypes = from a in db.SYS_keytype where a.CODE_ID == e.CellValue.ToString() select a;
                             //轉換成名稱
-                            foreach (var c in customerName)
-                                CustName = c.CODE_TEXT;
+                            foreach (var c in keytypes)
+                                CodeText = c.CODE_TEXT;
                         }
                         catch (Exception ex)
                         {
-                            CustName = ex.ToString();
+                            CodeText = ex.ToString();
                         }
                         DevExpress.Web.ASPxEditors.ASPxLabel lb = ASPxGridView2.FindRowCellTemplateControl(e.VisibleIndex, e.DataColumn, "labKEY_TYPE") as DevExpress.Web.ASPxEditors.ASPxLabel;
-                        lb.Text = CustName;
+                        lb.Text = CodeText;
                     }
                 }
                 // transfer name for key func
@@ -249,17 +249,17 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
                         {
                             int intFUNCODE = Convert.ToInt32(e.CellValue.ToString());
                             //來源字串為代碼
-                            var customerName = from a in db.POS_keyfunc where a.FUNCODE == intFUNCODE select a;
+                            var keyfuncs = from a in db.POS_keyfunc where a.FUNCODE == intFUNCODE select a;
                             //轉換成名稱
-                            foreach (var c in customerName)
-                                CustName = c.FUNDESC;
+                            foreach (var c in keyfuncs)
+                                CodeText = c.FUNDESC;
                         }
                         catch (Exception ex)
                         {
-                            CustName = ex.ToString();
+                            CodeText = ex.ToString();
                         }
                         DevExpress.Web.ASPxEditors.ASPxLabel lb = ASPxGridView2.FindRowCellTemplateControl(e.VisibleIndex, e.DataColumn, "labKEYFUNC") as DevExpress.Web.ASPxEditors.ASPxLabel;
-                        lb.Text = CustName;
+                        lb.Text = CodeText;
                     }
                 }
                 // transfer name for key state
@@ -269,15 +269,15 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
                     int intKEY_STATE = Convert.ToInt32(e.CellValue.ToString());
                     if (intKEY_STATE == 1)
                     {
-                        CustName = "開";
+                        CodeText = "開";
                         lb.ForeColor = System.Drawing.Color.Black;
                     }
                     else
                     {
-                        CustName = "關";
+                        CodeText = "關";
                         lb.ForeColor = System.Drawing.Color.Red;
                     }
-                    lb.Text = CustName;
+                    lb.Text = CodeText;
                 }
             }
         }
