@@ -320,8 +320,8 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
         ASPxGridView ASPxGridView1 = this.FindControl<ASPxGridView>("ASPxGridView1");
         if (ASPxGridView1 != null)
         {
-            string pono = ASPxGridView1.GetRowValues(ASPxGridView1.FocusedRowIndex, "ECR_NO").ToString();
-            WebResultStatus = lib.NEWPOS_POSKEY(pono.ToString());
+            string ECR_NO = ASPxGridView1.GetRowValues(ASPxGridView1.FocusedRowIndex, "ECR_NO").ToString();
+            WebResultStatus = lib.NEWPOS_POSKEY(ECR_NO);
             if (WebResultStatus.ServiceStatus == CONST_FAILURE)
             {
                 showAlert(WebResultStatus.ServiceMessage);
