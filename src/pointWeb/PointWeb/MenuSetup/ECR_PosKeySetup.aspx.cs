@@ -290,8 +290,8 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
         String KEY_TYPE = e.NewValues["KEY_TYPE"].ToString();
         if (KEY_TYPE == "U")
         {
-            Int16 gg = -1;
-            e.NewValues["KEY_FUN"] = gg;    //數值
+            Int16 undefined = -1;
+            e.NewValues["KEY_FUN"] = undefined;    //數值
             e.NewValues["KEY_DATA1"] = "UNDEFINED";
             e.NewValues["KEY_MODE"] = "未定義";
         }
@@ -299,8 +299,8 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
         {   //設定數值
             if (Convert.ToInt16(e.NewValues["KEY_FUN"]) == -1)
             {
-                Int16 gg = -1;
-                e.NewValues["KEY_FUN"] = gg;    //數值
+                Int16 undefined = -1;
+                e.NewValues["KEY_FUN"] = undefined;    //數值
                 e.NewValues["KEY_TYPE"] = "U";
                 e.NewValues["KEY_DATA1"] = "UNDEFINED";
                 e.NewValues["KEY_MODE"] = "未定義";
