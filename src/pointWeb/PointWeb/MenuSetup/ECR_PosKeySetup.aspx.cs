@@ -332,7 +332,6 @@ public class ECR_PosKeySetup : System.Web.UI.Page, System.Web.SessionState.IRequ
     }
     protected void ASPxGridView2_RowValidating(object sender, DevExpress.Web.Data.ASPxDataValidationEventArgs e)
     {
-        mainlib.mainfunc lib = new mainlib.mainfunc();
         Boolean Err = false;
         string showMsg = "";
         if (Err == true)
